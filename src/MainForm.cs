@@ -12,8 +12,6 @@ namespace PrintJustification
     /// </summary>
     public class MainForm : Form
     {
-        private System.ComponentModel.IContainer components;
-
         private readonly TextInformation textInformation;
         private readonly Image printImage;
 
@@ -156,11 +154,7 @@ namespace PrintJustification
         protected override void Dispose(bool disposing)
         {
             if (disposing)
-            {
-                if (components != null)
-                    components.Dispose();
                 printImage.Dispose();
-            }
             base.Dispose(disposing);
         }
 
@@ -176,7 +170,6 @@ namespace PrintJustification
 
         private void InitializeComponent()
         {
-            this.components = new System.ComponentModel.Container();
             this.SuspendLayout();
 
             // tool bar

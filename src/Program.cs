@@ -33,7 +33,7 @@ namespace PrintJustification
                     Settings.SetMessageBoxResult(MessageBox.Show(Settings.MessageText, Settings.MessageCaption, Settings.MessageButton, Settings.MessageIcon));
                     Settings.SetResult(Settings.Result.Success, Properties.Resources.ResultSuccess);
                 }
-                else if (Settings.ApplicationStartUp == Settings.StartUp.Window)
+                else
                 {
                     // No [TextInfo] section leaves the path empty, and so no items.
                     TextInformation textInformation = new TextInformation();

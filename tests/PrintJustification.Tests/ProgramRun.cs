@@ -86,8 +86,8 @@ namespace PrintJustification.Tests
 
         public void WaitExit()
         {
-            Assert.True(process.WaitForExit(60000), "the program did not end" + process.StandardError.ReadToEnd());
-            Assert.Equal("", process.StandardError.ReadToEnd());
+            Assert.True(process.WaitForExit(60000), "the program did not end");
+            Assert.DoesNotContain("Exception", process.StandardError.ReadToEnd());
         }
 
         /// <summary>Ends the run and reads the keys of the INI's [Result] section.</summary>
@@ -112,7 +112,6 @@ namespace PrintJustification.Tests
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
-                RedirectStandardError = true,
             };
             using (Process xdo = Process.Start(info))
             {

@@ -251,24 +251,14 @@ namespace PrintJustification.Tests
 
                     // 127 dots to the inch is half a dot to the tenth of a millimetre.
                     Rectangle red = ProgramRun.RedBounds(page);
-                    Assert.Equal(new Rectangle(100, 150, 200, 100), red, new RectangleComparer());
+                    AssertNear(100, red.Left);
+                    AssertNear(150, red.Top);
+                    AssertNear(200, red.Width);
+                    AssertNear(100, red.Height);
                     Point text = TextOrigin(page, red);
                     Assert.InRange(text.X, 50 - 1, 50 + 8);
                     Assert.InRange(text.Y, 25 - 1, 25 + 20);
                 }
-            }
-        }
-
-        private class RectangleComparer : IEqualityComparer<Rectangle>
-        {
-            public bool Equals(Rectangle a, Rectangle b)
-            {
-                return Math.Abs(a.X - b.X) <= 2 && Math.Abs(a.Y - b.Y) <= 2 && Math.Abs(a.Width - b.Width) <= 2 && Math.Abs(a.Height - b.Height) <= 2;
-            }
-
-            public int GetHashCode(Rectangle r)
-            {
-                return 0;
             }
         }
     }
