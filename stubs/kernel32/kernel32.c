@@ -243,7 +243,7 @@ unsigned int GetPrivateProfileSection(const char *section, char *returned, int s
 	start = find_section(&ini, section);
 	end = start >= 0 ? section_end(&ini, start) : start;
 	/* Each entry is "key=value" and a null; the list ends in a second null. */
-	for (i = start + 1; start >= 0 && i < end && !cut; i++)
+	for (i = start + 1; i < end; i++)
 	{
 		if (!entry(ini.line[i], key, sizeof key, value, sizeof value))
 			continue;
