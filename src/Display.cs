@@ -58,6 +58,7 @@ namespace PrintJustification
          // DPI.
          Display.dpiX = g.DpiX;
          Display.dpiY = g.DpiY;
+         g.Dispose();
 
          Display.MarginTop = top;
          Display.MarginLeft = left;

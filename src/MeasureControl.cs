@@ -84,6 +84,7 @@ namespace PrintJustification
                         e.Graphics.DrawString(str2.ToString(), this.Font, SystemBrushes.WindowText, strX, 0, sf);
                         strX += str1;
                     }
+                    sf.Dispose();
                 }
                 // vertical line
                 else if (this.MeasureDirection == Direction.Vertical)
@@ -104,7 +105,7 @@ namespace PrintJustification
                     float str1 = Display.PixelUnit01mmY * 100;
                     if (Display.Scaling == 0.25f)
                     {
-                        str1 = Display.PixelUnit01mmX * 200;
+                        str1 = Display.PixelUnit01mmY * 200;
                     }
                     float strY = str1 - (Display.ScrollPosition.Y % str1 * -1);
 
@@ -116,6 +117,7 @@ namespace PrintJustification
                         e.Graphics.DrawString(str2.ToString(), this.Font, SystemBrushes.WindowText, 0, strY, sf);
                         strY += str1;
                     }
+                    sf.Dispose();
                 }
             }
         }
