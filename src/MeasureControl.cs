@@ -46,76 +46,76 @@ namespace PrintJustification
                 {
                     // Ticks fill only the lower half, which leaves the top for labels.
                     // PixelUnit01mmX must be positive or the loop never advances.
-                    float intellval = Display.PixelUnit01mmX * 50;
+                    float interval = Display.PixelUnit01mmX * 50;
                     // C# % keeps the dividend's sign, so with a scroll offset at or below zero the
-                    // first tick lands in (0, intellval]; e.g. intellval 20, scroll -45 gives 20 +
+                    // first tick lands in (0, interval]; e.g. interval 20, scroll -45 gives 20 +
                     // (-5) = 15.
-                    float lineX = intellval - (Display.ScrollPosition.X % intellval * -1);
+                    float lineX = interval - (Display.ScrollPosition.X % interval * -1);
                     while (lineX < this.Width)
                     {
                         // draw line
                         e.Graphics.DrawLine(p, lineX, this.Height / 2, lineX, this.Height);
-                        lineX += intellval;
+                        lineX += interval;
                     }
 
                     // draw string
                     var sf = new StringFormat() { Alignment = StringAlignment.Center };
                     // Labels go every 100 units, every 200 at Scaling 0.5 and every 500 at 0.25.
                     // Scaling is compared exactly, so any other value keeps 100.
-                    float str1 = Display.PixelUnit01mmX * 100;
+                    float labelInterval = Display.PixelUnit01mmX * 100;
                     if (Display.Scaling == 0.5f)
                     {
-                        str1 = Display.PixelUnit01mmX * 200;
+                        labelInterval = Display.PixelUnit01mmX * 200;
                     }
                     else if (Display.Scaling == 0.25f)
                     {
-                        str1 = Display.PixelUnit01mmX * 500;
+                        labelInterval = Display.PixelUnit01mmX * 500;
                     }
-                    float strX = str1 - (Display.ScrollPosition.X % str1 * -1);
+                    float labelX = labelInterval - (Display.ScrollPosition.X % labelInterval * -1);
 
-                    while (strX < this.Width)
+                    while (labelX < this.Width)
                     {
                         // Adding back the scroll gives the content position, which is then divided
-                        // by ten; e.g. unit 2, str1 200, scroll -450: strX 150, label
+                        // by ten; e.g. unit 2, labelInterval 200, scroll -450: labelX 150, label
                         // (150+450)/2/10 = 30.
-                        double str2 = Math.Round((strX + (Display.ScrollPosition.X * -1)) / Display.PixelUnit01mmX / 10);
+                        double labelValue = Math.Round((labelX + (Display.ScrollPosition.X * -1)) / Display.PixelUnit01mmX / 10);
 
                         // draw string
-                        e.Graphics.DrawString(str2.ToString(), this.Font, SystemBrushes.WindowText, strX, 0, sf);
-                        strX += str1;
+                        e.Graphics.DrawString(labelValue.ToString(), this.Font, SystemBrushes.WindowText, labelX, 0, sf);
+                        labelX += labelInterval;
                     }
                     sf.Dispose();
                 }
                 // vertical line
                 else if (this.MeasureDirection == Direction.Vertical)
                 {
-                    float intellval = Display.PixelUnit01mmY * 50;
-                    float lineY = intellval - (Display.ScrollPosition.Y % intellval * -1);
+                    float interval = Display.PixelUnit01mmY * 50;
+                    float lineY = interval - (Display.ScrollPosition.Y % interval * -1);
                     while (lineY < this.Height)
                     {
                         // draw line
                         e.Graphics.DrawLine(p, this.Width / 2, lineY, this.Width, lineY);
-                        lineY += intellval;
+                        lineY += interval;
                     }
 
                     // draw string
                     var sf = new StringFormat() { LineAlignment = StringAlignment.Center };
                     // Mirrors the horizontal branch, with ticks on the right half and labels at x
                     // 0, centred on each tick.
-                    float str1 = Display.PixelUnit01mmY * 100;
+                    float labelInterval = Display.PixelUnit01mmY * 100;
                     if (Display.Scaling == 0.25f)
                     {
-                        str1 = Display.PixelUnit01mmY * 200;
+                        labelInterval = Display.PixelUnit01mmY * 200;
                     }
-                    float strY = str1 - (Display.ScrollPosition.Y % str1 * -1);
+                    float labelY = labelInterval - (Display.ScrollPosition.Y % labelInterval * -1);
 
-                    while (strY < this.Height)
+                    while (labelY < this.Height)
                     {
-                        double str2 = Math.Round((strY + (Display.ScrollPosition.Y * -1)) / Display.PixelUnit01mmY / 10);
+                        double labelValue = Math.Round((labelY + (Display.ScrollPosition.Y * -1)) / Display.PixelUnit01mmY / 10);
 
                         // draw string
-                        e.Graphics.DrawString(str2.ToString(), this.Font, SystemBrushes.WindowText, 0, strY, sf);
-                        strY += str1;
+                        e.Graphics.DrawString(labelValue.ToString(), this.Font, SystemBrushes.WindowText, 0, labelY, sf);
+                        labelY += labelInterval;
                     }
                     sf.Dispose();
                 }
