@@ -132,7 +132,7 @@ namespace PrintJustification
 			string lpApplicationName,
 			string lpKeyName,
 			string lpDefault,
-			StringBuilder lpReturnedstring,
+			StringBuilder lpReturnedString,
 			int nSize,
 			string lpFileName
 		);
@@ -152,7 +152,7 @@ namespace PrintJustification
 		private static extern int WritePrivateProfileString(
 			string lpApplicationName,
 			string lpKeyName,
-			string lpstring,
+			string lpString,
 			string lpFileName
 		);
 
@@ -437,9 +437,9 @@ namespace PrintJustification
 		}
 
 		/// <summary>メッセージボックス動作結果を設定します。</summary>
-		public static void SetMessageBoxResult(DialogResult messageBoxResul)
+		public static void SetMessageBoxResult(DialogResult messageBoxResult)
 		{
-			resultMessageBoxResult = messageBoxResul;
+			resultMessageBoxResult = messageBoxResult;
 		}
 
 		/// <summary>動作結果をIniファイルに書き込みます。</summary>
