@@ -176,7 +176,7 @@ namespace PrintJustification
 		private static string GetValue(string section, string key, string defaultValue)
 		{
 			StringBuilder temp = new StringBuilder(256);
-			GetPrivateProfileString(section, key, defaultValue, temp, Convert.ToInt32(temp.Capacity), iniFilePath);
+			GetPrivateProfileString(section, key, defaultValue, temp, temp.Capacity, iniFilePath);
 			if (temp.Length == 0)
 				return defaultValue;
 			else
@@ -215,7 +215,7 @@ namespace PrintJustification
 			// A 16-char buffer is enough, because only a nonzero byte count is needed to show the
 			// section has entries. A section that exists but is empty reads as absent.
 			StringBuilder temp = new StringBuilder(16);
-			uint size = GetPrivateProfileSection(section, temp, Convert.ToInt32(temp.Capacity), iniFilePath);
+			uint size = GetPrivateProfileSection(section, temp, temp.Capacity, iniFilePath);
 			return size > 0;
 		}
 		
