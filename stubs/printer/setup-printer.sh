@@ -1,5 +1,5 @@
 #!/bin/sh
-# Stand-in printer for the test print (job 8): starts cupsd when it is not running and adds a
+# Stand-in printer for the test print: starts cupsd when it is not running and adds a
 # cups-pdf queue, PrintJustification, with stand-in.ppd beside this script, as the default
 # printer. Each job then becomes a PDF in ~/PDF. Needs Debian's cups and printer-driver-cups-pdf;
 # run as root.

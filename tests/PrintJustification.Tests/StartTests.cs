@@ -3,7 +3,7 @@ using Xunit;
 
 namespace PrintJustification.Tests
 {
-    /// <summary>Jobs 1 and 2: INI errors and the message box, run as the calling program runs them.</summary>
+    /// <summary>INI errors and the message box, run as the calling program runs them.</summary>
     public class StartTests
     {
         private const string window = "[Application]\nStartUp=1\n[Setting]\nSourceName=Tray 1\nPaperName=A4\nMarginLeft=0\n";

@@ -10,7 +10,7 @@ using Xunit;
 namespace PrintJustification.Tests
 {
     /// <summary>
-    /// Jobs 3 to 8: the alignment window that StartUp=1 opens, worked as a user works it. The print
+    /// The alignment window that StartUp=1 opens, worked as a user works it. The print
     /// image is solid red, 400 x 200 tenths of a millimetre, at margins top 100 and left 200.
     /// </summary>
     public class WindowTests
